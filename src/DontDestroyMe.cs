@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DontDestroyMe : MonoBehaviour {
+	
+	void Awake()
+	{
+		// Survives scene loads; without this the next load would destroy it.
+		DontDestroyOnLoad(gameObject);
+	}
+}
