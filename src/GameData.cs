@@ -8,8 +8,8 @@ public class GameData {
 	public static string difficulty = "Easy";
 	public static Dictionary<string,DicEntry> medalProgression= null;
 	
-	//Miniclip server
-	public static MiniclipManager miniclipManager = null;
+	//Norronor portal server
+	public static MiniclipManager norronorManager = null;
 	
 	//Layers
 	public static int defaultLayer = 0;
@@ -111,12 +111,12 @@ public class GameData {
 	
 	public static void Start () {	//First scene script
 		
-		if (Data.branding == "Miniclip") {
+		if (Data.branding == "Norronor") {
 			// DontDestroyOnLoad keeps the manager alive through the scene load at the end of
 			// Start.
 			GameObject miniclipAPI = new GameObject("MiniclipAPI");
 			GameObject.DontDestroyOnLoad(miniclipAPI);
-			miniclipManager = miniclipAPI.AddComponent<MiniclipManager>() as MiniclipManager;
+			norronorManager = miniclipAPI.AddComponent<MiniclipManager>() as MiniclipManager;
 		}
 		
 		//Add important bundles to be downloaded

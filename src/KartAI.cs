@@ -110,7 +110,7 @@ public class KartAI : KartController {
 	void CalculateSpeed(){		
 		// Fixed speed while in a special state or with hammer or tank equipped, with no
 		// rubber-banding.
-		if(controllerState != ControllerStates.NONE || pHammerEquiped || pTankEquiped)
+		if(controllerState != ControllerState.RACING || pHammerEquiped || pTankEquiped)
 		{
 			pAISpeed = 1;
 			return;
@@ -166,7 +166,7 @@ public class KartAI : KartController {
 	}
 	
 	void UseItems(){
-		if(controllerState != ControllerStates.NONE) return;
+		if(controllerState != ControllerState.RACING) return;
 		
 		if(items.Count > 0){
 			// Default 4 to 8 second wait before the next item, replaced for balloons.

@@ -296,7 +296,7 @@ public class KartController : MonoBehaviour {
 		// Base on state
 		switch(controllerState){	
 		case ControllerState.RACING: 
-				if(Scripts.levelScript.levelState != LevelScript.gameState.COUNTDOWN && Scripts.levelScript.levelState != LevelScript.gameState.INITIAL){
+				if(Scripts.levelScript.levelState != LevelScript.gameState.COUNTDOWN && Scripts.levelScript.levelState != LevelScript.gameState.INTRO){
 				UpsideDownCheck();
 				GetStuckCheck();
 
@@ -767,7 +767,7 @@ public class KartController : MonoBehaviour {
 		if(isAIController)
 			return;
 
-		if(Data.muteAllSound || Data.pause || Scripts.levelScript.levelState == LevelScript.gameState.FINISHED || Scripts.levelScript.levelState == LevelScript.gameState.INITIAL){
+		if(Data.muteAllSound || Data.pause || Scripts.levelScript.levelState == LevelScript.gameState.FINISHED || Scripts.levelScript.levelState == LevelScript.gameState.INTRO){
 
 			tEngineLoop.volume = 0;
 			tEngineIdle.volume = 0;
@@ -800,7 +800,7 @@ public class KartController : MonoBehaviour {
 			tEngineLoop.pitch = Mathf.Max(1f, 1f + pKartScript.currentSpeed * 0.013f);
 			tKartSlide.pitch = Mathf.Max(1f, 1f + pKartScript.currentSpeed * 0.013f);
 
-			if(Scripts.levelScript.levelState == LevelScript.gameState.INITIAL){
+			if(Scripts.levelScript.levelState == LevelScript.gameState.INTRO){
 				tEngineIdle.volume = 0;
 			} else {
 				// Idle fades out linearly, silent at speed 40 and above.
@@ -913,7 +913,7 @@ public class KartController : MonoBehaviour {
 	void UpdateLapTimes() {
 		
 		// No lap time during the countdown
-		if(Scripts.levelScript.levelState == LevelScript.gameState.COUNTDOWN || Scripts.levelScript.levelState == LevelScript.gameState.INITIAL){ 
+		if(Scripts.levelScript.levelState == LevelScript.gameState.COUNTDOWN || Scripts.levelScript.levelState == LevelScript.gameState.INTRO){ 
 			return;
 		}
 

@@ -160,7 +160,7 @@ public class KartScript : MonoBehaviour
 			currentSpeed = Mathf.Max(-10.0f, Mathf.Min(pMaxSpeed + controller.pRubberbandHandicap + controller.pSpeedHandicap, currentSpeed));
 			
 			// Besides not ascending height, offroad speed is lower
-			if (controller.pDrivingOffTrack && controller.controllerState == KartController.ControllerState.DEFAULT && kartState != KartState.TANK)
+			if (controller.pDrivingOffTrack && controller.controllerState == KartController.ControllerState.RACING && kartState != KartState.TANK)
 			{
 				// Off-track driving caps speed at 20, unless the controller is in a special state
 				// or the tank is equipped.

@@ -125,7 +125,7 @@ public class TrackManager
         TrackData.skyboxCamera = Loader.LoadGameObject("Shared", "Cameras/SkyboxCamera");
         var activeCam = CameraManager.GetActiveCamera();
         trackSkyboxObject.SetLayerRecursively(LayerMask.NameToLayer("Skybox"));
-        TrackData.skyboxCamera.GetComponent<SkyboxCameraScript>().Initialize(activeCam.transform);
+        TrackData.skyboxCamera.GetComponent<SkyBoxScript>().LinkToCamera(activeCam.camera);
 
         // Player cameras clear only depth at depth 2, so they draw over the skybox camera's image.
         activeCam.camera.depth = 2;
@@ -137,7 +137,7 @@ public class TrackManager
             CameraManager.cameraList[1].camera.depth = 2;
             CameraManager.cameraList[1].camera.clearFlags = CameraClearFlags.Depth;
             TrackData.extraSkyboxCamera = Loader.LoadGameObject("Shared", "Cameras/SkyboxCamera");
-            TrackData.extraSkyboxCamera.GetComponent<SkyboxCameraScript>().Initialize(CameraManager.cameraList[1].transform);
+            TrackData.extraSkyboxCamera.GetComponent<SkyBoxScript>().LinkToCamera(CameraManager.cameraList[1].camera);
             TrackData.extraSkyboxCamera.camera.enabled = false;
         }
     }

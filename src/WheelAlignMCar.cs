@@ -13,7 +13,7 @@ public class WheelAlignMCar : MonoBehaviour {
     void Update()
 	{
 		if (Data.pause) return;
-		if (Scripts.levelScript.levelState == LevelScript.gameState.READY) return;
+		if (Scripts.levelScript.levelState == LevelScript.gameState.INTRO) return;
 		
         RaycastHit hit;
         Vector3 ColliderCenterPoint = CorrespondingCollider.transform.TransformPoint( CorrespondingCollider.center );

@@ -1,0 +1,5 @@
+/// <summary>
+/// Registry slot in Scripts; the menu is run by InterfaceScript and MenuPanel.
+/// </summary>
+public class MenuScript {
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Registry slot in Scripts; no pool is kept.
+/// </summary>
+public class PoolManager {
+}
