@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the Player does (its scene builders, its commands), with PlayerPrefs in a
+/// temporary folder and the random numbers repeatable.
+/// </summary>
+public static class Harness
+{
+	static readonly string pBranding;
+	static readonly bool pClickLinks;
+
+	static Harness()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "GameTests" + Environment.ProcessId));
+		Engine.echo = false;
+		Scenes.Register();
+		pBranding = Data.branding;
+		pClickLinks = Data.clickLinks;
+	}
+
+	/// <summary>
+	/// A new start of the game, up to the main menu; with aKeepSave the last run's save stays.
+	/// </summary>
+	public static void Start(bool aKeepSave = false)
+	{
+		Engine.Reset();
+		CameraManager.Reset();
+		if (!aKeepSave)
+		{
+			PlayerPrefs.DeleteAll();
+			PlayerPrefs.Save();
+		}
+		UnityEngine.Random.seed = 7;
+		Data.scene = "Menu";
+		Data.pause = false;
+		Data.skipToTracks = false;
+		Data.cheats = false;
+		Data.splash = false;
+		Data.branding = pBranding;
+		Data.clickLinks = pClickLinks;
+		Data.platform = "PC";
+		Engine.log.Clear();
+		Application.LoadLevel("StartUp");
+		Engine.Frame();
+		Engine.Run(9f);
+	}
+
+	public static void Do(params string[] aCommands)
+	{
+		foreach (string tCommand in aCommands) { Program.Run(tCommand); }
+	}
+
+	public static string Screen() { return Program.Show(); }
+
+	public static bool Logged(string aText) { return Engine.log.Exists(l => l.Contains(aText)); }
+
+	/// <summary>
+	/// From the menu through track and racer choice to the race's green light.
+	/// </summary>
+	public static void ToRace(string aTrack, params string[] aRacers)
+	{
+		Do(aRacers.Length > 1 ? "click MultiPlayerButton" : "click PlayButton", "click " + aTrack + "Button");
+		foreach (string tRacer in aRacers) { Do("click Kart" + tRacer + "Button"); }
+		Do("wait 6", "click SkipButton", "wait 7.5");
+	}
+}
