@@ -156,8 +156,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The screen in words: the scene, the music, each active panel with its buttons ([Name], or
-	/// [Name: off] when it takes no clicks), labels (Name="text") and sprites (Name:sprite), and in
+	/// The screen in words: the scene, the music, each active panel with its buttons ([Name], with
+	/// its sprite when that differs, and ": off" when it takes no clicks), labels (Name="text") and sprites (Name:sprite), and in
 	/// a race each kart.
 	/// </summary>
 	public static string Show()
@@ -187,7 +187,7 @@ public static class Program
 		if (Scripts.levelScript != null && Scripts.levelScript.levelLoaded && TrackData.kartList != null)
 		{
 			tText.AppendLine("Race: " + Data.track + ", " + Scripts.levelScript.levelState);
-			List<KartController> tOrder = new List<KartController>(GameData.kartPosition);
+			List<KartController> tOrder = GameData.kartPosition.FindAll(k => k != null);
 			foreach (KartScript tKart in TrackData.kartList)
 			{
 				if (!tOrder.Contains(tKart.controller)) { tOrder.Add(tKart.controller); }
@@ -214,7 +214,8 @@ public static class Program
 			UISprite tSprite = tObject.GetComponent<UISprite>();
 			if (tObject.GetComponent<UIButtonMessage>() != null)
 			{
-				anItems.Add("[" + tObject.name + (tObject.collider != null && tObject.collider.enabled ? string.Empty : ": off") + "]");
+				string tState = tSprite != null && tSprite.spriteName != tObject.name && tSprite.spriteName.Length > 0 ? ":" + tSprite.spriteName : string.Empty;
+				anItems.Add("[" + tObject.name + tState + (tObject.collider != null && tObject.collider.enabled ? string.Empty : ": off") + "]");
 			}
 			else if (tLabel != null && tLabel.enabled && tLabel.text.Length > 0) { anItems.Add(tObject.name + "=\"" + tLabel.text + "\""); }
 			else if (tSprite != null && tSprite.enabled && tSprite.spriteName.Length > 0) { anItems.Add(tObject.name + ":" + tSprite.spriteName); }

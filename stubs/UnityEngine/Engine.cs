@@ -162,6 +162,9 @@ namespace UnityEngine
 			{
 				aComponent.pAwoken = true;
 				if (tScript != null) { CallLifecycle(tScript, "Awake"); }
+				// As in Unity, a script hears OnApplicationPause(false) as it starts, after Awake.
+				MethodInfo tPause = tScript == null || tScript.pDestroyed ? null : Lifecycle(tScript.GetType(), "OnApplicationPause");
+				if (tPause != null) { Call(tScript, tPause, new object[] { false }); }
 			}
 			if (tScript != null && tScript.enabled && !tScript.pEnableCalled && !tScript.pDestroyed && tScript.gameObject.activeInHierarchy)
 			{
