@@ -37,10 +37,12 @@ public static class Scenes
 		return tObject;
 	}
 
+	static List<UIPanel> pPanels = new List<UIPanel>();
+
 	static GameObject Panel(GameObject aParent, string aName, bool anActive = false)
 	{
 		GameObject tPanel = Obj(aParent, aName, anActive);
-		tPanel.AddComponent<UIPanel>();
+		pPanels.Add(tPanel.AddComponent<UIPanel>());
 		return tPanel;
 	}
 
@@ -99,6 +101,7 @@ public static class Scenes
 		// The level comes first, so a track that is set up is switched to in the same frame.
 		new GameObject("Level").AddComponent<LevelScript>();
 
+		pPanels.Clear();
 		GameObject tInterface = new GameObject("Interface");
 		tInterface.layer = LayerMask.NameToLayer("Interface");
 		InterfaceScript tScript = tInterface.AddComponent<InterfaceScript>();
@@ -156,7 +159,7 @@ public static class Scenes
 		tScript.fadePanel = Panel(tInterface, "FadePanel");
 
 		ResizePanels tResize = tInterface.AddComponent<ResizePanels>();
-		tResize.resizePanels = tInterface.GetComponentsInChildren<UIPanel>();
+		tResize.resizePanels = pPanels.ToArray();
 
 		new GameObject("Joystick").AddComponent<EasyJoystick>();
 	}

@@ -24,9 +24,10 @@ public static class Harness
 	}
 
 	/// <summary>
-	/// A new start of the game, up to the main menu; with aKeepSave the last run's save stays.
+	/// A new start of the game, up to the main menu; with aKeepSave the last run's save stays, and
+	/// aBranding replaces the shipped branding.
 	/// </summary>
-	public static void Start(bool aKeepSave = false)
+	public static void Start(bool aKeepSave = false, string aBranding = null)
 	{
 		Engine.Reset();
 		CameraManager.Reset();
@@ -41,7 +42,7 @@ public static class Harness
 		Data.skipToTracks = false;
 		Data.cheats = false;
 		Data.splash = false;
-		Data.branding = pBranding;
+		Data.branding = aBranding ?? pBranding;
 		Data.clickLinks = pClickLinks;
 		Data.platform = "PC";
 		Engine.log.Clear();
@@ -60,12 +61,13 @@ public static class Harness
 	public static bool Logged(string aText) { return Engine.log.Exists(l => l.Contains(aText)); }
 
 	/// <summary>
-	/// From the menu through track and racer choice to the race's green light.
+	/// From the menu through track and racer choice to the race, a second after the green light,
+	/// when the HUD's buttons show.
 	/// </summary>
 	public static void ToRace(string aTrack, params string[] aRacers)
 	{
 		Do(aRacers.Length > 1 ? "click MultiPlayerButton" : "click PlayButton", "click " + aTrack + "Button");
 		foreach (string tRacer in aRacers) { Do("click Kart" + tRacer + "Button"); }
-		Do("wait 6", "click SkipButton", "wait 7.5");
+		Do("wait 6", "click SkipButton", "wait 8.2");
 	}
 }
