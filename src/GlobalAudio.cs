@@ -40,7 +40,12 @@ public class GlobalAudio : MonoBehaviour {
 	private void PlayOn (GameObject aSource, string aName, float aVolume, bool aLoop) {
 		if (!Data.sfx) return;
 		
-		pSFX.RemoveAll(s => s == null || (!s.isPlaying && !s.loop));
+		// Sources that have finished are taken off their objects.
+		foreach (AudioSource tDone in pSFX.FindAll(s => s != null && !s.isPlaying)) {
+			Destroy(tDone);
+		}
+		pSFX.RemoveAll(s => s == null || !s.isPlaying);
+		
 		AudioSource tSource = aSource.AddComponent<AudioSource>();
 		tSource.clip = Resources.Load("Audio/SFX/" + aName + "_SFX", typeof(AudioClip)) as AudioClip;
 		tSource.volume = aVolume;
@@ -73,7 +78,7 @@ public class GlobalAudio : MonoBehaviour {
 	
 	public void StopAllSFX () {
 		foreach (AudioSource tSource in pSFX) {
-			if (tSource != null) tSource.Stop();
+			if (tSource != null) Destroy(tSource);
 		}
 		pSFX.Clear();
 	}

@@ -360,6 +360,56 @@ public class JobTests
 	}
 
 	[Fact]
+	public void VehicleComponentsLimitSpeedAndHoldTheirWheels()
+	{
+		Harness.Start();
+		Harness.ToRace("WesternTrack1", "Cat");
+		GameObject tCar = GameObject.CreatePrimitive(PrimitiveType.Cube);
+		tCar.transform.position = new Vector3(0f, 3f, Scenes.TrackRadius);
+		tCar.AddComponent<Rigidbody>().velocity = new Vector3(100f, 0f, 0f);
+		VelocityLimiterMCar tLimiter = tCar.AddComponent<VelocityLimiterMCar>();
+		Harness.Do("wait 0.1");
+		Assert.InRange(tCar.rigidbody.velocity.magnitude, 1f, tLimiter.maxVelocity + 0.01f);
+
+		GameObject tWheel = new GameObject("Wheel");
+		WheelAlignMCar tAlign = tWheel.AddComponent<WheelAlignMCar>();
+		tAlign.CorrespondingCollider = new GameObject("WheelCollider").AddComponent<WheelCollider>();
+		tAlign.CorrespondingCollider.transform.position = new Vector3(0f, 0.6f, Scenes.TrackRadius);
+		Harness.Do("wait 0.1");
+		Assert.InRange(tWheel.transform.position.y, 0.49f, 0.51f);
+	}
+
+	[Fact]
+	public void UtilityComponentsDoTheirPart()
+	{
+		Harness.Start();
+		GameObject tObject = new GameObject("Widget");
+		UILabel tLabel = tObject.AddComponent<UILabel>();
+		Blink tBlink = tObject.AddComponent<Blink>();
+		tObject.AddComponent<LocTest>();
+		tObject.AddComponent<MessengerHelper>();
+		tObject.AddComponent<MouseLook>();
+		Input.SetAxis("Mouse X", 2f);
+		Harness.Do("wait 0.6");
+		Assert.False(tLabel.enabled);
+		Assert.Equal(300f, tObject.transform.localEulerAngles.y, 1);
+		Harness.Do("key L");
+		Assert.True(Harness.Logged("Start"));
+		Harness.Do("wait 0.8");
+		Assert.True(tLabel.enabled);
+
+		GameObject tHidden = new GameObject("Hidden");
+		tHidden.AddComponent<Hide>();
+		tHidden.AddComponent<AutoDestruct>();
+		tHidden.SendMessage("HideMe");
+		Assert.False(tHidden.activeSelf);
+		tHidden.SetActive(true);
+		Harness.Do("wait 2.1");
+		Assert.True(tHidden == null);
+		Assert.NotNull(GameObject.Find("Widget"));
+	}
+
+	[Fact]
 	public void AdsAreAskedForButNoneShown()
 	{
 		Harness.Start();
