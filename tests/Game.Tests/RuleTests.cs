@@ -456,4 +456,49 @@ public class RuleTests
 		Assert.Equal(TrackData.trackWaypoints.Last().alpha, TrackData.trackLastWaypointAlpha);
 		NothingThrown();
 	}
+
+	/// <summary>
+	/// The SelriVo portal, played by a listener on this machine that the http_proxy setting points
+	/// the game's requests at: a refused medal is sent three times in all, then no more.
+	/// </summary>
+	[Fact]
+	public void AMedalThePortalRefusesIsSentThreeTimes()
+	{
+		System.Net.Sockets.TcpListener tListener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		tListener.Start();
+		List<string> tRequests = new List<string>();
+		System.Threading.Tasks.Task.Run(() =>
+		{
+			while (true)
+			{
+				using (System.Net.Sockets.TcpClient tClient = tListener.AcceptTcpClient())
+				using (System.IO.StreamReader tReader = new System.IO.StreamReader(tClient.GetStream()))
+				{
+					string tLine = tReader.ReadLine();
+					while (!string.IsNullOrEmpty(tReader.ReadLine())) { }
+					lock (tRequests) { tRequests.Add(tLine); }
+					byte[] tAnswer = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 28\r\nConnection: close\r\n\r\n{\"status\":{\"success\":false}}");
+					tClient.GetStream().Write(tAnswer, 0, tAnswer.Length);
+				}
+			}
+		});
+		System.Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((System.Net.IPEndPoint)tListener.LocalEndpoint).Port);
+
+		Harness.Start(false, "SelriVo");
+		Harness.Do("message SelriVoHandler WebCall_user_id 42", "message SelriVoHandler WebCall_user_token abc");
+		Scripts.medalsManager.UpdateMedal(2, 1);
+		// Until the third answer is in, and a while after, in real time.
+		for (int i = 0, tAfter = 0; i < 500 && tAfter < 30; i++)
+		{
+			System.Threading.Thread.Sleep(10);
+			Engine.Frame();
+			if (tRequests.Count >= 3) { tAfter++; }
+		}
+		lock (tRequests)
+		{
+			Assert.Equal(3, tRequests.Count);
+			Assert.All(tRequests, r => Assert.Contains("http://api.selrivo.com/lechuck/server/stat/unlock_achievement_2/put/?api_key=YOUR_PRODUCTION_API_KEY&user_token=abc&user_id=42", r));
+		}
+		tListener.Stop();
+	}
 }
