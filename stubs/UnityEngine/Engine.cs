@@ -83,13 +83,12 @@ namespace UnityEngine
 		{
 			Time.BeginFrame(step);
 			Input.BeginFrame();
-			RunStarts();
 			pFixedTime += Time.deltaTime;
 			while (pFixedTime >= Time.fixedDeltaTime - 1e-6f && Time.timeScale > 0f)
 			{
 				pFixedTime -= Time.fixedDeltaTime;
-				Time.inFixedStep = true;
 				RunStarts();
+				Time.inFixedStep = true;
 				CallAll("FixedUpdate");
 				Physics.Step(Time.fixedDeltaTime);
 				Time.inFixedStep = false;
