@@ -56,6 +56,15 @@ public static class Harness
 		foreach (string tCommand in aCommands) { Program.Run(tCommand); }
 	}
 
+	/// <summary>
+	/// Ends the race as won, with the cheat key Y.
+	/// </summary>
+	public static void WinByCheat()
+	{
+		Data.cheats = true;
+		Do("key Y");
+	}
+
 	public static string Screen() { return Program.Show(); }
 
 	public static bool Logged(string aText) { return Engine.log.Exists(l => l.Contains(aText)); }

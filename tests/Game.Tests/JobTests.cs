@@ -171,8 +171,8 @@ public class JobTests
 	{
 		Harness.Start();
 		Harness.ToRace("WesternTrack2", "Cat");
-		Data.cheats = true;
-		Harness.Do("wait 2", "key Y");
+		Harness.Do("wait 2");
+		Harness.WinByCheat();
 		Assert.Equal(LevelScript.gameState.FINISHED, Scripts.levelScript.levelState);
 		Assert.Contains("WesternTrack3", GameData.unlockedTracks);
 		Assert.True(GameData.trackRecords["WesternTrack2"].f < 180f);
@@ -232,15 +232,13 @@ public class JobTests
 	{
 		Harness.Start();
 		Harness.ToRace("WesternTrack1", "Cat");
-		Data.cheats = true;
-		Harness.Do("key Y");
+		Harness.WinByCheat();
 		Assert.Contains("Header=\"First Race\"", Harness.Screen());
 		Assert.True(GameData.medalProgression["1"].b);
 
 		Harness.Start(true);
 		Harness.ToRace("WesternTrack1", "Cat");
-		Data.cheats = true;
-		Harness.Do("key Y");
+		Harness.WinByCheat();
 		Assert.True(GameData.medalProgression["1"].b);
 		Assert.DoesNotContain("Header=\"First Race\"", Harness.Screen());
 	}
@@ -254,8 +252,8 @@ public class JobTests
 		Harness.Do("click LeaderboardsButton");
 		Assert.True(Harness.Logged("leaderboard 1"));
 		Harness.ToRace("WesternTrack1", "Cat");
-		Data.cheats = true;
-		Harness.Do("key Y", "wait 5.1", "click SubmitButton");
+		Harness.WinByCheat();
+		Harness.Do("wait 5.1", "click SubmitButton");
 		Assert.Single(GameData.norronorManager.scores);
 		Assert.StartsWith("1:", GameData.norronorManager.scores[0]);
 		Assert.Contains(5129u, GameData.norronorManager.awards);
@@ -270,8 +268,8 @@ public class JobTests
 	{
 		Harness.Start();
 		Harness.ToRace("WesternTrack2", "Cat");
-		Data.cheats = true;
-		Harness.Do("key Y", "wait 5.1", "click ContinueButton", "wait 2", "click TracksBackButton", "wait 6", "click AudioToggleButton");
+		Harness.WinByCheat();
+		Harness.Do("wait 5.1", "click ContinueButton", "wait 2", "click TracksBackButton", "wait 6", "click AudioToggleButton");
 
 		Harness.Start(true);
 		Assert.Contains("WesternTrack3", GameData.unlockedTracks);
@@ -310,8 +308,8 @@ public class JobTests
 		Harness.Do("axis LookBack 1", "wait 1");
 		Assert.True(Vector3.Dot(tCamera.position - tKart.position, tKart.forward) > 0f);
 
-		Data.cheats = true;
-		Harness.Do("key Y", "wait 5.1");
+		Harness.WinByCheat();
+		Harness.Do("wait 5.1");
 		Assert.True(tCamera.GetComponent<CameraScript>().showResultsCamera);
 	}
 
