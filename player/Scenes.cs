@@ -268,6 +268,8 @@ public static class Scenes
 		tResults.unlockedWindowCenterLabel = Label(tResults.unlockedWindowCenter, "UnlockedLabel");
 		tResults.unlockedWindowLeft = Obj(aScript.resultsPanel, "UnlockedWindowLeft", false);
 		tResults.unlockedWindowRight = Obj(aScript.resultsPanel, "UnlockedWindowRight", false);
+		Label(tResults.unlockedWindowLeft, "UnlockedLabel").gameObject.AddComponent<UILocalize>().key = "NewCarUnlockedText";
+		Label(tResults.unlockedWindowRight, "UnlockedLabel").gameObject.AddComponent<UILocalize>().key = "NewTrackUnlockedText";
 		for (int i = 0; i < 8; i++)
 		{
 			tResults.DriverLabel[i] = Label(aScript.resultsPanel, "DriverLabel" + (i + 1)).gameObject;

@@ -115,6 +115,8 @@ public class ResultsPanel : MonoBehaviour {
 		}
 		
 		CollectedStars.text = PickupsManager.starsCollected.ToString();
+		
+		UnlockCheck();
 	}
 
 	/// <summary>

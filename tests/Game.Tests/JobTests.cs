@@ -178,10 +178,17 @@ public class JobTests
 		Assert.True(GameData.trackRecords["WesternTrack2"].f < 180f);
 		Harness.Do("wait 5.1");
 		Assert.Contains("ResultsPanel:", Harness.Screen());
+		Assert.Contains("UnlockedLabel=\"New track unlocked!\"", Harness.Screen());
 		Harness.Do("click ContinueButton", "wait 2");
 		Assert.Equal("Menu", Data.scene);
 		Assert.Contains("TracksPanel: [WesternTrack1Button]", Harness.Screen());
 		Assert.Contains("[WesternTrack3Button]", Harness.Screen());
+
+		Harness.Do("click WesternTrack2Button", "click KartCatButton", "wait 6", "click SkipButton", "wait 8.2");
+		Harness.WinByCheat();
+		Harness.Do("wait 5.1");
+		Assert.Contains("ResultsPanel:", Harness.Screen());
+		Assert.DoesNotContain("UnlockedLabel", Harness.Screen());
 	}
 
 	[Fact]
