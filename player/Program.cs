@@ -8,7 +8,8 @@ using UnityEngine;
 /// <summary>
 /// The Player, the start: it plays Unity's part. It registers the scene builders, loads StartUp,
 /// runs the frame loop and reads a player's commands, one a line, from a file named on the
-/// command line or from standard input. "--data DIR" reads the Resources from another folder.
+/// command line or from standard input. "--data DIR" reads the Resources from another folder,
+/// "--platform NAME" plays that platform (Android: a phone).
 /// </summary>
 public static class Program
 {
@@ -18,6 +19,12 @@ public static class Program
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--data" && i + 1 < args.Length) { Engine.resourcesPath = args[++i]; }
+			else if (args[i] == "--platform" && i + 1 < args.Length)
+			{
+				RuntimePlatform tPlatform;
+				if (Enum.TryParse(args[++i], out tPlatform)) { Engine.platform = tPlatform; }
+				else { Console.WriteLine("Unknown platform " + args[i]); }
+			}
 			else { tScript = args[i]; }
 		}
 		Scenes.Register();
@@ -100,6 +107,19 @@ public static class Program
 					tObject.SendMessage(tWords.Length > 2 ? tWords[2] : string.Empty, tWords.Length > 3 ? tWords[3] : string.Empty);
 					Engine.Frame();
 				}
+				break;
+			case "touch":
+				// A finger on the on-screen stick reaches it only while the game shows it.
+				GameObject tStick = GameObject.Find("Joystick");
+				if (tStick == null) { Console.WriteLine("No active object Joystick"); }
+				else { tStick.GetComponent<EasyJoystick>().JoystickTouch = new Vector2(Number(tWords, 1), Number(tWords, 2)); }
+				break;
+			case "background":
+				Engine.ApplicationPause(true);
+				break;
+			case "foreground":
+				Engine.ApplicationPause(false);
+				Engine.Frame();
 				break;
 			case "wait":
 				Engine.Run(Number(tWords, 1));

@@ -32,6 +32,11 @@ namespace UnityEngine
 		/// </summary>
 		public static string resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 
+		/// <summary>
+		/// What Application.platform reports: this machine, or the phone a run plays.
+		/// </summary>
+		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
+
 		static List<GameObject> pObjects = new List<GameObject>();
 		static List<MonoBehaviour> pScripts = new List<MonoBehaviour>();
 		static int pDefer;

@@ -113,7 +113,7 @@ namespace UnityEngine
 
 	public sealed class Application
 	{
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static RuntimePlatform platform { get { return Engine.platform; } }
 
 		/// <summary>
 		/// The language of the machine's culture.

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -44,7 +45,6 @@ public static class Harness
 		Data.splash = false;
 		Data.branding = aBranding ?? pBranding;
 		Data.clickLinks = pClickLinks;
-		Data.platform = "PC";
 		Engine.log.Clear();
 		Application.LoadLevel("StartUp");
 		Engine.Frame();
@@ -66,6 +66,27 @@ public static class Harness
 	}
 
 	public static string Screen() { return Program.Show(); }
+
+	/// <summary>
+	/// A run of the Player itself as a phone ("--platform Android"), with its saved progress in
+	/// aFolder; what it prints.
+	/// </summary>
+	public static string Phone(string aFolder, params string[] aCommands)
+	{
+		ProcessStartInfo tStart = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
+		tStart.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+		tStart.ArgumentList.Add("--platform");
+		tStart.ArgumentList.Add("Android");
+		tStart.Environment["UNITY_PERSISTENT_DATA_PATH"] = aFolder;
+		using (Process tPlayer = Process.Start(tStart))
+		{
+			tPlayer.StandardInput.Write(string.Join("\n", aCommands) + "\nquit\n");
+			tPlayer.StandardInput.Close();
+			string tOutput = tPlayer.StandardOutput.ReadToEnd();
+			tPlayer.WaitForExit();
+			return tOutput;
+		}
+	}
 
 	public static bool Logged(string aText) { return Engine.log.Exists(l => l.Contains(aText)); }
 

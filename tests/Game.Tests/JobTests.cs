@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -415,19 +417,18 @@ public class JobTests
 	}
 
 	[Fact]
-	public void AdsAreAskedForButNoneShown()
+	public void APhoneAsksForAdsAndSteersByTouch()
 	{
-		Harness.Start();
-		Harness.Start(true);
-		Assert.False(Harness.Logged("interstitial asked for at StartUp"));
-		Data.platform = "Android";
-		Application.LoadLevel("Game");
-		Harness.Do("wait 5");
-		Assert.True(Harness.Logged("interstitial asked for at StartUp, none shown"));
+		string tSave = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+		string tFirst = Harness.Phone(tSave, "wait 9", "show");
+		Assert.DoesNotContain("interstitial asked for", tFirst);
+		Assert.Contains("OptionsPanel: [AchievementsButton], [AudioToggleButton:SoundOnBtn], [HelpButton], [SettingsButton]", tFirst);
 
-		Engine.ApplicationPause(true);
-		Engine.ApplicationPause(false);
-		Assert.True(Harness.Logged("interstitial asked for at StartFromDock"));
-		Data.platform = "PC";
+		string tSecond = Harness.Phone(tSave, "wait 9", "background", "foreground", "click PlayButton", "click WesternTrack1Button", "click KartCatButton",
+			"wait 6", "click SkipButton", "wait 8.2", "touch 0.5 1", "wait 10", "show");
+		Assert.Contains("interstitial asked for at StartUp, none shown", tSecond);
+		Assert.Contains("interstitial asked for at StartFromDock", tSecond);
+		Assert.True(int.Parse(Regex.Match(tSecond, @"P1 +lap \S+ +progress \S+ +speed +(\d+)").Groups[1].Value) > 10);
+		Directory.Delete(tSave, true);
 	}
 }
