@@ -186,7 +186,8 @@ public class JobTests
 		Assert.Contains("TracksPanel: [WesternTrack1Button]", Harness.Screen());
 		Assert.Contains("[WesternTrack3Button]", Harness.Screen());
 
-		Harness.Do("click WesternTrack2Button", "click KartCatButton", "wait 6", "click SkipButton", "wait 8.2");
+		Harness.Start(true);
+		Harness.ToRace("WesternTrack2", "Cat");
 		Harness.WinByCheat();
 		Harness.Do("wait 5.1");
 		Assert.Contains("ResultsPanel:", Harness.Screen());
