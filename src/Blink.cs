@@ -73,7 +73,11 @@ public class Blink : MonoBehaviour
 	}
 	
 	void OnDisable() {
-		// Stopping by name works because the coroutine was started by name.
+		// Stopping by name works because the coroutine was started by name. A stop in the off
+		// phase shows the widget again, so the next enable starts visible.
 		StopCoroutine("BlinkSequence");
+		if (widget != null && sprite == null) { widget.alpha = 1; }
+		if (label != null) { label.enabled = true; }
+		if (sprite != null) { sprite.enabled = true; }
 	}
 }

@@ -24,7 +24,7 @@ public class ItemHoming : MonoBehaviour {
 	
 	/// <summary>
 	/// The field initializer creates this cube along with the component. It is hidden, collider
-	/// off, and only serves to work out the ground-aligned rotation.
+	/// off, only serves to work out the ground-aligned rotation, and goes with the bomb.
 	/// </summary>
 	private GameObject pHelper = GameObject.CreatePrimitive(PrimitiveType.Cube);
 	
@@ -121,6 +121,11 @@ public class ItemHoming : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy()
+	{
+		GameObject.Destroy(pHelper);
+	}
+
 	void OnCollisionStay(Collision collision)
 	{
 		foreach (ContactPoint contact in collision.contacts)
@@ -177,7 +182,7 @@ public class ItemHoming : MonoBehaviour {
 		if(Physics.Raycast(ray, out hit, 200.0f, 4096))
 		{
 			Debug.DrawLine(ray.origin, hit.point);
-			if(Vector3.Distance(hit.point, ray.origin) > 1 * 0.1f)
+			if(Vector3.Distance(hit.point, ray.origin) > 1 + 0.1f)
 			{
 				pIsGrounded = false;
 			}

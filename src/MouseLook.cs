@@ -85,7 +85,7 @@ public class MouseLook : MonoBehaviour {
   public void SetYRotation(float anAngle)
   {
 	rotationY = anAngle;	     
-	transform.localEulerAngles = new Vector3(rotationY, transform.localEulerAngles.y, 0);
+	transform.localEulerAngles = new Vector3(-rotationY, transform.localEulerAngles.y, 0);
   }
  
   /// <summary>

@@ -86,7 +86,7 @@ public class MouseLook2 : MonoBehaviour {
   public void SetYRotation(float anAngle)
   {
 	rotationY = anAngle;	     
-	transform.localEulerAngles = new Vector3(rotationY, transform.localEulerAngles.y, 0);
+	transform.localEulerAngles = new Vector3(-rotationY, transform.localEulerAngles.y, 0);
   }
  
   /// <summary>

@@ -29,9 +29,9 @@ public class WheelAlignMCar : MonoBehaviour {
 		
 		// The visible steer is three times the collider's steerAngle.
 		transform.rotation = CorrespondingCollider.transform.rotation * Quaternion.Euler( RotationValue, CorrespondingCollider.steerAngle * 3.0f, 0 );
-        // rpm times 6 gives degrees per second; at 100 rpm each Update adds 100 * 6 * 0.016 = 9.6
-        // degrees.
-        RotationValue += CorrespondingCollider.rpm * (360/60) * 0.016f;
+        // rpm times 6 gives degrees per second; at 100 rpm and 60 frames a second each Update adds
+        // 100 * 6 * 0.016 = 9.6 degrees.
+        RotationValue += CorrespondingCollider.rpm * (360/60) * Time.deltaTime;
  
         WheelHit CorrespondingGroundHit;
         CorrespondingCollider.GetGroundHit( out CorrespondingGroundHit );
