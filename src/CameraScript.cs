@@ -337,8 +337,9 @@ public class CameraScript : MonoBehaviour
 	
 	public void SplitScreen()
 	{
-		// Turns player 2's view back on after the intro kept it off.
-		if (playerID == 2 && !this.camera.enabled) { this.camera.enabled = true; }
+		// Turns the view back on where the intro kept it off: player 2's always, player 1's on a
+		// track with no intro cameras.
+		if (!this.camera.enabled) { this.camera.enabled = true; }
 		if (TrackData.extraSkyboxCamera != null && !TrackData.extraSkyboxCamera.camera.enabled) { TrackData.extraSkyboxCamera.camera.enabled = true; }
 		if(GameData.splitScreen)
 		{

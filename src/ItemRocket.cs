@@ -18,7 +18,7 @@ public class ItemRocket : MonoBehaviour {
 	
 	/// <summary>
 	/// Hidden helper cube created with the component, used only to work out the ground-aligned
-	/// rotation.
+	/// rotation; destroyed with the rocket.
 	/// </summary>
 	private GameObject pHelper = GameObject.CreatePrimitive(PrimitiveType.Cube);
 	private GameObject pRocketTrail;
@@ -103,6 +103,7 @@ public class ItemRocket : MonoBehaviour {
 				SpawnExplosion();
 				
 				GameObject.DestroyImmediate(this.gameObject);
+				GameObject.Destroy(pRocketTrail, 2);
 				
 				return;
 			}
@@ -118,10 +119,16 @@ public class ItemRocket : MonoBehaviour {
 				SpawnExplosion();
 			
 				GameObject.DestroyImmediate(this.gameObject);
+				GameObject.Destroy(pRocketTrail, 2);
 				
 				return;
 			}
 		}
+	}
+
+	void OnDestroy()
+	{
+		GameObject.Destroy(pHelper);
 	}
 
 	void OnCollisionStay(Collision collision)

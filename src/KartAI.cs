@@ -209,11 +209,12 @@ public class KartAI : KartController {
 						
 							float tAngleToTarget = Vector3.Angle(transform.forward, tTargetDirection.normalized);
 							
-							// Fires only when aimed within 4 degrees; otherwise steers toward the
-							// target and returns without using the item.
+							// Fires one rocket at the first kart aimed at within 4 degrees; otherwise
+							// steers toward the target and returns without using the item.
 							if(tAngleToTarget < 4)
 							{
 								equipItemRocket();
+								break;
 							}
 							else
 							{

@@ -104,10 +104,10 @@ public class KartController : MonoBehaviour {
 	internal float pPathOffsetPercentage = 0.5f;
 	
 	/// <summary>
-	/// Field initializers run during construction, where Unity disallows Random; this draws 0..4
-	/// once per instance.
+	/// Drawn 0..4 once per instance in Initialize, since Unity disallows Random in field
+	/// initializers.
 	/// </summary>
-	internal int pWaypointsToPass = Random.Range (0, 5);
+	internal int pWaypointsToPass;
 
 	internal float pStatePuddleTime;
 	internal float pStateTurboPadTime;
@@ -180,6 +180,7 @@ public class KartController : MonoBehaviour {
 
 		Debug.Log (aControllerName);
 
+		pWaypointsToPass = Random.Range (0, 5);
 		controllerName = Data.Shared["Karts"].d[aControllerName].d["Name"].s;
 		
 		// Get Required  Component
@@ -275,9 +276,7 @@ public class KartController : MonoBehaviour {
 		}
 
 		// Falls below the spline point at the current progression by more than 30 units: respawn.
-		// The subtraction of transform.position leaves the spline's own height minus the kart's,
-		// so this compares absolute y against a relative value.
-		if(transform.position.y < (TrackData.trackPath.InterpCurve3D(0, trackProgression,true) + TrackData.trackPath.transform.position - transform.position).y-30f){
+		if(transform.position.y < (TrackData.trackPath.InterpCurve3D(0, trackProgression,true) + TrackData.trackPath.transform.position).y-30f){
 			ResetKart();
 		}
 
@@ -331,9 +330,9 @@ public class KartController : MonoBehaviour {
 		case ControllerState.HITTURBOPAD:
 			pStateTurboPadTime -= Time.deltaTime;
 				
-			// Scales the boost down over the final second: with 0.5s left the handicap halves each
-			// frame, reaching 0 by the time the timer ends.
-			pSpeedHandicap = pSpeedHandicap * Mathf.Clamp(pStateTurboPadTime, 0f, 1f);
+			// Scales the boost of 30 down over the final second: with 0.5s left it is half, reaching
+			// 0 by the time the timer ends.
+			pSpeedHandicap = 30f * Mathf.Clamp(pStateTurboPadTime, 0f, 1f);
 			
 			// Reset to racing state
 			if(pStateTurboPadTime < 0f) {

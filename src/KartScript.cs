@@ -12,7 +12,7 @@ public class KartScript : MonoBehaviour
 	private float pJumpHeight = 1.5f; private float pGravity = 60.0f;
 	public GameObject kart; public Vector3 forward = Vector3.zero; public float currentSpeed;
 	private string pCurrentStreetMaterial = string.Empty; private string pCurrentStreetTexture = string.Empty;
-	private DirectionEnum pDriftLeftOrRight = DirectionEnum.MIDDLE; private float pDriftDirection; private float pHornSoundDelay = Random.Range(0.0f, 20.0f);
+	private DirectionEnum pDriftLeftOrRight = DirectionEnum.MIDDLE; private float pDriftDirection; private float pHornSoundDelay;
 	private GameObject pHelper = GameObject.CreatePrimitive(PrimitiveType.Cube); private Vector3 pOldPosition = new Vector3();
 	private float pImpactSoundDelay; private Vector3 pRayPosition = new Vector3();
 	public bool canJump = true; internal KartState kartState = KartState.DEFAULT;
@@ -42,6 +42,7 @@ public class KartScript : MonoBehaviour
 	{
 		// Registers the kart first so track-wide code can find it.
 		TrackData.kartList.Add(this);
+		pHornSoundDelay = Random.Range(0.0f, 20.0f);
 		gameObject.AddComponent("Kart" + aController); controller = gameObject.GetComponent("Kart" + aController) as KartController;
 		(gameObject.GetComponent("Kart" + aController) as KartController).Initialize(aControllerName, aPlayer);
 		
@@ -531,10 +532,10 @@ public class KartScript : MonoBehaviour
 				if (tCheck.textureCoord.x <= 0.5f) { pTexturePosition = DirectionEnum.LEFT; }
 				else { pTexturePosition = DirectionEnum.RIGHT; }
 
-				// Check if materials are slow materials
+				// Check if materials are slow materials; the first match decides
 				foreach (DicEntry tSlowMats in Data.Shared["Tracks"].d[Data.track].d["SlowMaterials"].l)
 				{
-					if (pCurrentStreetMaterial.Contains(tSlowMats.s)) { controller.pDrivingOffTrack = true; }
+					if (pCurrentStreetMaterial.Contains(tSlowMats.s)) { controller.pDrivingOffTrack = true; break; }
 					else { controller.pDrivingOffTrack = false; }
 				}
 			}

@@ -107,6 +107,9 @@ public class NewKartScript : MonoBehaviour
 
         // Applied whether grounded or not; a force of mass * 40 gives an acceleration of 40.
         rigidbody.AddForce(new Vector3(0, -pGravity * rigidbody.mass, 0));
+
+        // OnCollisionStay sets it again after this step while the kart still touches something.
+        pIsGrounded = false;
     }
 
     void OnCollisionEnter(Collision collision)

@@ -14,11 +14,13 @@ public class PickupItem : MonoBehaviour {
 	GameObject pShadow;
 	
 	/// <summary>
-	/// Random phase so neighbouring boxes do not bob in step.
+	/// Random phase so neighbouring boxes do not bob in step; drawn in Initialize, since Unity
+	/// disallows Random in field initializers.
 	/// </summary>
-	float pSinOffset = Random.Range (0.0f, 360.0f);
+	float pSinOffset;
 	
 	public void Initialize () {
+		pSinOffset = Random.Range (0.0f, 360.0f);
 		pRoot 	= gameObject;
 		pItem 	= pRoot.transform.FindChild("PickupItem").gameObject;
 		pShadow = pRoot.transform.FindChild("PickupItemShadow").gameObject;

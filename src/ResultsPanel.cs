@@ -163,12 +163,9 @@ public class ResultsPanel : MonoBehaviour {
 
 
 				// In split screen the record check uses the finisher's own playerID rather than
-				// player 0.
+				// player 0, once both players have finished.
 				if(GameData.splitScreen) {
 					if(GameData.playerData[1].playerControllerIsFinished && GameData.playerData[2].playerControllerIsFinished) {
-
-					}
-					else {
 						// A record means a race time strictly below GameData.timeToBeat.
 						if(GameData.playerData[finishedController.Value.playerID].playerControllerRaceTime < GameData.timeToBeat) {
 							Character[j].transform.FindChild("NewRecordLabel").gameObject.SetActive(true);	

@@ -141,11 +141,11 @@ public class SelriVoScript : MonoBehaviour
 		string url;
 		if(pIsDevelopment)
 		{
-            url = "http://api.selrivo.com/lechuck/server/stat/unlock_achievement_"+anAchievementNum+"/put/?api_key="+API_KEY_DEVELOPMENT+"&user_token="+pUser_token+"&user_id="+pUser_id+"&value=1";
+            url = "https://api.selrivo.com/lechuck/server/stat/unlock_achievement_"+anAchievementNum+"/put/?api_key="+API_KEY_DEVELOPMENT+"&user_token="+pUser_token+"&user_id="+pUser_id+"&value=1";
 		}
 		else
 		{
-			url = "http://api.selrivo.com/lechuck/server/stat/unlock_achievement_"+anAchievementNum+"/put/?api_key="+API_KEY_PRODUCTION+"&user_token="+pUser_token+"&user_id="+pUser_id+"&value=1";
+			url = "https://api.selrivo.com/lechuck/server/stat/unlock_achievement_"+anAchievementNum+"/put/?api_key="+API_KEY_PRODUCTION+"&user_token="+pUser_token+"&user_id="+pUser_id+"&value=1";
 		}
 		
 		pCommAchievements[anAchievementNum] = new WWW(url);

@@ -433,7 +433,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A real HTTP GET through HttpClient, which honours the http_proxy setting.
+	/// A real HTTP GET through HttpClient, which honours the http_proxy and https_proxy settings.
 	/// </summary>
 	public sealed class WWW
 	{

@@ -145,6 +145,20 @@ public class JobTests
 		tPlaces.Sort();
 		Assert.Equal(new List<int> { 1, 2, 3, 4, 5, 6, 7, 8 }, tPlaces);
 		Assert.Contains("LapCounterLabel=\"" + tPlayer.laps + "/3\"", Harness.Screen());
+
+		// A kart 20 under the path is left to fall; 30 under, it is put back on the track.
+		Engine.log.Clear();
+		foreach (float tDepth in new[] { -20f, -35f })
+		{
+			tPlayer.transform.position = new Vector3(tPlayer.transform.position.x, tDepth, tPlayer.transform.position.z);
+			Engine.Frame();
+			Assert.Equal(tDepth < -30f, Harness.Logged("Reset Vehicle"));
+		}
+
+		// Grass, the first of the track's slow materials, holds the kart to off-road speed.
+		GameObject.Find("Road").renderer.material.name = "Grass_Material";
+		Harness.Do("wait 3");
+		Assert.InRange(tPlayer.GetComponent<KartScript>().currentSpeed, 0f, 20f);
 	}
 
 	[Fact]
@@ -235,6 +249,8 @@ public class JobTests
 		Assert.True(GameData.playerData[1].playerControllerIsFinished && GameData.playerData[2].playerControllerIsFinished);
 		Harness.Do("wait 5.1");
 		Assert.Contains("ResultsPanel:", Harness.Screen());
+		// Both beat the time to beat.
+		Assert.Equal(2, Regex.Matches(Harness.Screen(), "NewRecordLabel=").Count);
 	}
 
 	[Fact]
@@ -321,6 +337,19 @@ public class JobTests
 		Harness.WinByCheat();
 		Harness.Do("wait 5.1");
 		Assert.True(tCamera.GetComponent<CameraScript>().showResultsCamera);
+
+		// A track with no intro cameras goes straight to the countdown, the player's view on.
+		System.Action<string> tBuild = (System.Action<string>)System.Delegate.CreateDelegate(typeof(System.Action<string>),
+			typeof(Scenes).GetMethod("BuildTrack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
+		Engine.RegisterScene("WesternTrack2", n => { tBuild(n); foreach (string d in new[] { "CameraAnimation01", "CameraAnimation02" }) { Object.DestroyImmediate(GameObject.Find(d)); } });
+		try
+		{
+			Harness.Start();
+			Harness.Do("click PlayButton", "click WesternTrack2Button", "click KartCatButton", "wait 6");
+			Assert.Empty(TrackData.introCameraList);
+			Assert.True(CameraManager.GetActiveCamera().camera.enabled);
+		}
+		finally { Engine.RegisterScene("WesternTrack2", tBuild); }
 	}
 
 	[Fact]
@@ -385,6 +414,20 @@ public class JobTests
 		tAlign.CorrespondingCollider.transform.position = new Vector3(0f, 0.6f, Scenes.TrackRadius);
 		Harness.Do("wait 0.1");
 		Assert.InRange(tWheel.transform.position.y, 0.49f, 0.51f);
+
+		// The arcade kart takes the throttle on the road, and none once it has left the ground
+		// (the step that lifts it still counts the last contact).
+		GameObject tArcade = new GameObject("ArcadeKart");
+		tArcade.transform.position = new Vector3(0f, 1f, -Scenes.TrackRadius);
+		tArcade.AddComponent<NewKartScript>().controller = GameObject.Find("KartCat").GetComponent<KartController>();
+		Harness.Do("axis Vertical 1", "wait 0.5");
+		Assert.True(tArcade.rigidbody.velocity.magnitude > 5f);
+		tArcade.transform.position += Vector3.up * 100f;
+		tArcade.rigidbody.velocity = Vector3.zero;
+		Engine.Frame();
+		float tAirSpeed = new Vector3(tArcade.rigidbody.velocity.x, 0f, tArcade.rigidbody.velocity.z).magnitude;
+		Harness.Do("wait 0.5");
+		Assert.Equal(tAirSpeed, new Vector3(tArcade.rigidbody.velocity.x, 0f, tArcade.rigidbody.velocity.z).magnitude, 1);
 	}
 
 	[Fact]

@@ -282,6 +282,44 @@ public class RuleTests
 		NothingThrown();
 	}
 
+	/// <summary>
+	/// A rival with one rocket and two karts straight ahead fires one rocket and uses the item up; a
+	/// rocket that explodes on a kart takes its trail with it.
+	/// </summary>
+	[Fact]
+	public void ARivalFiresOneRocketAnItemAndAHitTakesTheTrail()
+	{
+		Harness.Start();
+		Harness.ToRace("WesternTrack1", "Cat");
+		List<KartController> tRivals = Rivals();
+		Teleport(0.3f, tRivals[0]);
+		tRivals[0].transform.LookAt(TrackData.trackPath.InterpCurve3D(0, 0.32f, true) + TrackData.trackPath.transform.position);
+		for (int i = 1; i <= 2; i++)
+		{
+			tRivals[i].transform.position = tRivals[0].transform.position + tRivals[0].transform.forward * 10f * i;
+			tRivals[i].transform.rotation = tRivals[0].transform.rotation;
+			tRivals[i].rigidbody.velocity = Vector3.zero;
+			tRivals[i].GetComponent<KartScript>().currentSpeed = 0f;
+			tRivals[i].trackProgression = 0.3f + 0.02f * i;
+			tRivals[i].laps = tRivals[0].laps;
+		}
+		tRivals[0].items.Add("Rocket");
+		tRivals[0].itemsCount.Add(1);
+		int tRockets = ItemManager.itemRocketCount;
+		Engine.Frame();
+		Assert.Equal(tRockets + 1, ItemManager.itemRocketCount);
+		Assert.Empty(tRivals[0].items);
+
+		Harness.Do("wait 5.1");
+		ItemManager.spawnItemRocket(tRivals[1].transform.position, tRivals[1].transform.forward, "Cat");
+		Harness.Do("wait 0.1");
+		Assert.Null(GameObject.Find("ItemRocket" + ItemManager.itemRocketCount));
+		Assert.NotNull(GameObject.Find("RocketTrail_PS(Clone)"));
+		Harness.Do("wait 2");
+		Assert.Null(GameObject.Find("RocketTrail_PS(Clone)"));
+		NothingThrown();
+	}
+
 	[Fact]
 	public void NamesAreCutFromButtonNamesAndASecondPickOfRhinoOrPigSwaps()
 	{
@@ -458,8 +496,9 @@ public class RuleTests
 	}
 
 	/// <summary>
-	/// The SelriVo portal, played by a listener on this machine that the http_proxy setting points
-	/// the game's requests at: a refused medal is sent three times in all, then no more.
+	/// The SelriVo portal, played by a listener on this machine that the https_proxy setting points
+	/// the game's requests at: the medal goes over HTTPS, so the listener sees only the tunnel asked
+	/// for, never the key or token; a refused medal is sent three times in all, then no more.
 	/// </summary>
 	[Fact]
 	public void AMedalThePortalRefusesIsSentThreeTimes()
@@ -477,12 +516,12 @@ public class RuleTests
 					string tLine = tReader.ReadLine();
 					while (!string.IsNullOrEmpty(tReader.ReadLine())) { }
 					lock (tRequests) { tRequests.Add(tLine); }
-					byte[] tAnswer = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 28\r\nConnection: close\r\n\r\n{\"status\":{\"success\":false}}");
+					byte[] tAnswer = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 502 Bad Gateway\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
 					tClient.GetStream().Write(tAnswer, 0, tAnswer.Length);
 				}
 			}
 		});
-		System.Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((System.Net.IPEndPoint)tListener.LocalEndpoint).Port);
+		System.Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + ((System.Net.IPEndPoint)tListener.LocalEndpoint).Port);
 
 		Harness.Start(false, "SelriVo");
 		Harness.Do("message SelriVoHandler WebCall_user_id 42", "message SelriVoHandler WebCall_user_token abc");
@@ -497,7 +536,7 @@ public class RuleTests
 		lock (tRequests)
 		{
 			Assert.Equal(3, tRequests.Count);
-			Assert.All(tRequests, r => Assert.Contains("http://api.selrivo.com/lechuck/server/stat/unlock_achievement_2/put/?api_key=YOUR_PRODUCTION_API_KEY&user_token=abc&user_id=42", r));
+			Assert.All(tRequests, r => Assert.StartsWith("CONNECT api.selrivo.com:443 ", r));
 		}
 		tListener.Stop();
 	}
