@@ -299,7 +299,7 @@ public class CameraScript : MonoBehaviour
 		kartController = target.GetComponent<KartController>();
 		// The target is steering times half the speed (a Min over one value returns it),
 		// approached 10% per step. At speed 10 with full left it is 7.5.
-		bankOffset = Mathf.Lerp(bankOffset, ((-kartController.inputHorAxis) * 1.5f) * Mathf.Min(new float[] {Mathf.Abs(targetSpeed * 0.5f)}), 0.1f);
+		bankOffset = Mathf.Lerp(bankOffset, ((-kartController.inputHorAxis) * 1.5f) * Mathf.Min(Mathf.Abs(targetSpeed * 0.5f)), 0.1f);
 		Vector3 bankRotation = transform.localEulerAngles + new Vector3(0, -bankOffset * 2.1f, bankOffset * 0.5f);
 		transform.localRotation = Quaternion.Euler(Vector3.Lerp(transform.localEulerAngles, bankRotation, 0.075f));
 	}

@@ -116,7 +116,7 @@ public class GameData {
 			// Start.
 			GameObject miniclipAPI = new GameObject("MiniclipAPI");
 			GameObject.DontDestroyOnLoad(miniclipAPI);
-			norronorManager = miniclipAPI.AddComponent<MiniclipManager>() as MiniclipManager;
+			norronorManager = miniclipAPI.AddComponent<MiniclipManager>();
 		}
 		
 		//Add important bundles to be downloaded

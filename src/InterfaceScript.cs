@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 
 //interface script
 //connects the information of the game with the user's interface
@@ -41,13 +40,6 @@ public class InterfaceScript : MonoBehaviour {
 	public bool playerOneSelectedKart;
 
 	public UILabel timeToBeat;
-	
-	private static Dictionary<string, int> ct;
-	private static Dictionary<string, int> cu;
-	private static Dictionary<string, int> cv;
-	private static Dictionary<string, int> cw;
-	private static Dictionary<string, int> cx;
-	private static Dictionary<string, int> cy;
 
 	/// <summary>
 	/// Runs before any Start, so the fade panel is visible from the first frame, even if the scene
@@ -60,7 +52,7 @@ public class InterfaceScript : MonoBehaviour {
 		// Is StartUp scene missings? If so, stop game.
 		if (GameObject.Find("StartUp") == null)
 		{
-			UnityEngine.Debug.LogError("Please start in the StartUp scene!");
+			Debug.LogError("Please start in the StartUp scene!");
 			// Disabling the object stops Start and Update from running, so nothing below touches
 			// the globals when the StartUp scene is missing.
 			this.gameObject.SetActive(false);
@@ -78,7 +70,7 @@ public class InterfaceScript : MonoBehaviour {
 		fadePanel.SetActive(true);
 		trophiesPanel.SetActive (true);
 		
-		UnityEngine.Debug.Log ("Scene is : " + Data.scene);
+		Debug.Log ("Scene is : " + Data.scene);
 		
 		// Only the menu scene builds a menu. In a level, the ovr flag instead forces low detail.
 		if(Data.scene == "Menu")
@@ -149,7 +141,7 @@ public class InterfaceScript : MonoBehaviour {
 	
 	public void OnReleaseButton ( string aButtonName )
 	{
-		UnityEngine.Debug.Log ("Interface OnReleaseButton received: " + aButtonName);
+		Debug.Log ("Interface OnReleaseButton received: " + aButtonName);
 		switch ( aButtonName )
         {
 			case "PrimaryFireButton":
@@ -179,7 +171,7 @@ public class InterfaceScript : MonoBehaviour {
 	/// </summary>
 	public void OnButton ( string aButtonName )
 	{
-		UnityEngine.Debug.Log ("Interface OnButton received: " + aButtonName);
+		Debug.Log ("Interface OnButton received: " + aButtonName);
         switch ( aButtonName )
         {
 			case "PrimaryFireButton":
@@ -773,7 +765,7 @@ public class InterfaceScript : MonoBehaviour {
 		if (Data.skipToTracks == true) 
 		{
 			Scripts.audioManager.StopAllMusic();
- 			Scripts.audioManager.PlayMusic("MenuMusic", (float)Data.Shared["Misc"].d["MusicVolume"].f, -1);
+ 			Scripts.audioManager.PlayMusic("MenuMusic", Data.Shared["Misc"].d["MusicVolume"].f, -1);
 			
 			GenericFunctionsScript.Fade ("FromBlackToMenu");
 			tracksPanel.SetActive(true);
@@ -1050,7 +1042,7 @@ public class InterfaceScript : MonoBehaviour {
 		pausePanel.SetActive(true);
 		optionsPanel.SetActive(true);
 		
-		Scripts.audioManager.SetMusicVolume("GameMusic", (float)Data.Shared ["Misc"].d ["MusicPauseVolume"].f);
+		Scripts.audioManager.SetMusicVolume("GameMusic", Data.Shared ["Misc"].d ["MusicPauseVolume"].f);
 	}
 
 	public void unPauseGame() {	
@@ -1058,7 +1050,7 @@ public class InterfaceScript : MonoBehaviour {
 		pausePanel.SetActive(false);
 		optionsPanel.SetActive(false);
 		
-		Scripts.audioManager.SetMusicVolume("GameMusic", (float)Data.Shared ["Misc"].d ["MusicVolume"].f);
+		Scripts.audioManager.SetMusicVolume("GameMusic", Data.Shared ["Misc"].d ["MusicVolume"].f);
 	}
 	
 	public void UpdateInterfacePlatform() {

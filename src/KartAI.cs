@@ -220,9 +220,7 @@ public class KartAI : KartController {
 							{
 								Vector3 tTargetDirection2 = tKartScript.controller.transform.position + (tKartScript.controller.transform.forward * 2) - transform.position;
 							
-								Vector3 dir2 = Vector3.Cross(tTargetDirection2, transform.forward);
-								
-								float dir = -(dir2.y * 0.6f);
+								float dir = -(Vector3.Cross(tTargetDirection2, transform.forward).y * 0.6f);
 								
 								inputHorAxis = Mathf.Clamp(dir, -2f, 2f);
 								

@@ -266,7 +266,7 @@ public class KartPlayer : KartController {
 		GameData.playerData[playerID].playerControlleritemsCount = itemsCount;
 		
 		GameData.playerData[playerID].playerControllerRaceTime = raceTime+lapTime;
-		GameData.playerData[playerID].playerControllerRacePosition = this.racePosition;
+		GameData.playerData[playerID].playerControllerRacePosition = racePosition;
 		
 		if(GameData.splitScreen) {
 			int otherKartID = 0;
@@ -317,9 +317,7 @@ public class KartPlayer : KartController {
 			items.Count > 0 && GameData.touchSecondaryFire > 0 && !playerInputUsePressed) {
 			playerInputUsePressed = true;
 		
-			string itemName = items[0];
-			
-			switch (itemName){
+			switch (items[0]){
 				case "Balloon":
 					equipItemBalloon();
 					break;

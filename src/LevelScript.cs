@@ -109,9 +109,7 @@ public class LevelScript : MonoBehaviour
 		
 		GameData.easyJoystick = GameObject.Find("Joystick").GetComponent<EasyJoystick>();
 		
-		string trackName = Data.track;
-		
-		TrackManager.SetupTrack(trackName);
+		TrackManager.SetupTrack(Data.track);
 		
 		Options.SetVisuals();
 	}

@@ -27,7 +27,7 @@ public class TrackManager
         // whatever they held before.
         if (trackPathObject != null)
         {
-		    TrackData.trackPath = (MegaShape) trackPathObject.GetComponent<MegaShape>();
+		    TrackData.trackPath = trackPathObject.GetComponent<MegaShape>();
 
             TrackData.Initialize();
         }
