@@ -284,11 +284,11 @@ public class CameraScript : MonoBehaviour
 		RaycastHit hit;
 		if (Physics.Raycast(ray, out hit, 20, 4096))
 		{
-			float distance = anOrigin.y - hit.point.y;
+			float groundDistance = anOrigin.y - hit.point.y;
 
-			if (distance < height) 
+			if (groundDistance < height) 
 			{
-				return height - distance;
+				return height - groundDistance;
 			}
 		}
 		return 0;

@@ -10,37 +10,37 @@ public class CarsPanel: MonoBehaviour
 	
 	void Start ()
 	{
-		int z = 0;
-		// Every button starts locked. z is 1-based and must match the Car{z}Selector child, so
+		int carNo = 0;
+		// Every button starts locked. carNo is 1-based and must match the Car{carNo}Selector child, so
 		// array order matters.
-		foreach (GameObject b in CarButton)
+		foreach (GameObject carButton in CarButton)
 		{
-			z = z + 1;
-			b.transform.FindChild("Car" + z + "Selector").transform.gameObject.SetActive(false);
-			b.transform.FindChild("LockedIcon").transform.gameObject.SetActive(true);
-			b.transform.FindChild("CarName").transform.gameObject.SetActive(false);
-			b.transform.FindChild("NewIcon").transform.gameObject.SetActive(false);
-			b.transform.FindChild("CharacterSprite").GetComponent<UISprite>().color = Color.black;
-			b.transform.FindChild("SelectedPlayerSprite").transform.gameObject.SetActive(false);
+			carNo = carNo + 1;
+			carButton.transform.FindChild("Car" + carNo + "Selector").transform.gameObject.SetActive(false);
+			carButton.transform.FindChild("LockedIcon").transform.gameObject.SetActive(true);
+			carButton.transform.FindChild("CarName").transform.gameObject.SetActive(false);
+			carButton.transform.FindChild("NewIcon").transform.gameObject.SetActive(false);
+			carButton.transform.FindChild("CharacterSprite").GetComponent<UISprite>().color = Color.black;
+			carButton.transform.FindChild("SelectedPlayerSprite").transform.gameObject.SetActive(false);
 			// Locked buttons cannot be clicked.
-			b.collider.enabled = false;
+			carButton.collider.enabled = false;
 			//Stars needed
-			string charac = b.name.Substring(0,b.name.Length-6);
+			string charac = carButton.name.Substring(0,carButton.name.Length-6);
 			charac = charac.TrimStart(new Char[] {'K','a','r','t'});
 			// The trimmed name must exist as a key in CharacterUnlockStars.
 			int stars = Data.Shared["CharacterUnlockStars"].d[charac].i;
-			b.transform.FindChild("LockedIcon").transform.FindChild("UnlockStarsLabel").GetComponent<UILabel>().text = stars.ToString();
+			carButton.transform.FindChild("LockedIcon").transform.FindChild("UnlockStarsLabel").GetComponent<UILabel>().text = stars.ToString();
 			
-			foreach (string name in GameData.unlockedCharacters)
+			foreach (string unlockedCharacter in GameData.unlockedCharacters)
 			{
-				if (charac == name)
+				if (charac == unlockedCharacter)
 				{
-					b.transform.FindChild("Car" + z + "Selector").transform.gameObject.SetActive(true);
-					b.transform.FindChild("LockedIcon").transform.gameObject.SetActive(false);
-					b.transform.FindChild("NewIcon").transform.gameObject.SetActive(false);
-					b.transform.FindChild("CarName").transform.gameObject.SetActive(true);
-					b.transform.FindChild("CharacterSprite").GetComponent<UISprite>().color = Color.white;
-					b.collider.enabled = true;
+					carButton.transform.FindChild("Car" + carNo + "Selector").transform.gameObject.SetActive(true);
+					carButton.transform.FindChild("LockedIcon").transform.gameObject.SetActive(false);
+					carButton.transform.FindChild("NewIcon").transform.gameObject.SetActive(false);
+					carButton.transform.FindChild("CarName").transform.gameObject.SetActive(true);
+					carButton.transform.FindChild("CharacterSprite").GetComponent<UISprite>().color = Color.white;
+					carButton.collider.enabled = true;
 					
 					// NewIcon is shown only for characters that are both unlocked and new.
 					foreach (string newName in GameData.newCharacters)
@@ -48,7 +48,7 @@ public class CarsPanel: MonoBehaviour
 						if (charac == newName)
 						{
 							//Keep newIcon for that character
-							b.transform.FindChild("NewIcon").transform.gameObject.SetActive(true);
+							carButton.transform.FindChild("NewIcon").transform.gameObject.SetActive(true);
 						}
 					}
 				}

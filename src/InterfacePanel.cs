@@ -669,9 +669,7 @@ public class InterfacePanel : MonoBehaviour
             // first, so the prefab must carry that tag.
             GameObject[] tList = GameObject.FindGameObjectsWithTag(tTag);
 
-            // The loop variable hides this component's gameObject, so only the tagged objects are
-            // destroyed, not the panel.
-            foreach (GameObject gameObject in tList) { Destroy(gameObject); }
+            foreach (GameObject tOldPickUp in tList) { Destroy(tOldPickUp); }
 
             pickUpInstance = Instantiate(tObject, transform.position, transform.rotation) as GameObject;
             pickUpInstanceTransform = pickUpInstance.GetComponent<Transform>();

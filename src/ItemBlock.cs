@@ -50,16 +50,16 @@ public class ItemBlock : MonoBehaviour {
 				Scripts.audioManager.PlaySFX3D("Effects/BlockCrumple", this.transform.gameObject);			
 			}
 		
-			GameObject block = Loader.LoadGameObject("Shared", "Items/ItemBlockDebris_Prefab");
-			block.transform.position = this.transform.position;
-			block.transform.up = this.transform.up;
+			GameObject debris = Loader.LoadGameObject("Shared", "Items/ItemBlockDebris_Prefab");
+			debris.transform.position = this.transform.position;
+			debris.transform.up = this.transform.up;
 			
 			GameObject blockExplosion = Loader.LoadGameObject("Shared", "Effects/BlockExplosion_PS");
 			blockExplosion.transform.position = transform.position;
 			GameObject.Destroy(blockExplosion, 1);
 			
 		
-			GameObject.Destroy(block, 5.0f);
+			GameObject.Destroy(debris, 5.0f);
 			
 			// The block leaves the list before it is destroyed, so other items iterating blockList
 			// never reach a destroyed block.

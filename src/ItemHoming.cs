@@ -192,10 +192,10 @@ public class ItemHoming : MonoBehaviour {
 			}
 			
 			pHelper.transform.position = pBomb.transform.position;
-			Vector3 x = Vector3.Cross(-transform.right, hit.normal);
+			Vector3 surfaceForward = Vector3.Cross(-transform.right, hit.normal);
   			// The helper looks along the ground-projected direction with the hit normal as up. The
   			// -90 pitch then matches the model's axes.
-  			pHelper.transform.LookAt(pBomb.transform.position + x, hit.normal);
+  			pHelper.transform.LookAt(pBomb.transform.position + surfaceForward, hit.normal);
 			pHelper.transform.Rotate(-90, 0, 0);
 			pBomb.transform.rotation = pHelper.transform.rotation;
 			

@@ -156,8 +156,8 @@ public class ItemRocket : MonoBehaviour {
 			Debug.DrawLine(ray.origin, hit.point);
 			
 			pHelper.transform.position = pRocket.transform.position;
-			Vector3 x = Vector3.Cross(-transform.right, hit.normal);
-  			pHelper.transform.LookAt(pRocket.transform.position + x, hit.normal);
+			Vector3 surfaceForward = Vector3.Cross(-transform.right, hit.normal);
+  			pHelper.transform.LookAt(pRocket.transform.position + surfaceForward, hit.normal);
 			pHelper.transform.Rotate(-90, 0, 0);
 
 			pRocket.transform.rotation = pHelper.transform.rotation;

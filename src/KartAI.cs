@@ -21,25 +21,25 @@ public class KartAI : KartController {
 			
 			if(pWaypointsToPass <= 0)
 			{
-				float tLastAngle = pPathOffsetPercentage;
+				float tLastOffset = pPathOffsetPercentage;
 				
 				// Keeps a lane for 10 to 14 waypoints before picking another.
 				pWaypointsToPass = 10 + Random.Range(0, 5);
 				
-				float [] tAngles = new float[5] {0f, 0.25f, 0.5f, 0.75f, 1f};
+				float [] tOffsets = new float[5] {0f, 0.25f, 0.5f, 0.75f, 1f};
 			
-				pPathOffsetPercentage = tAngles[Random.Range(0, 5)];
+				pPathOffsetPercentage = tOffsets[Random.Range(0, 5)];
 				// Lane moves by at most one 0.25 step per change, e.g. 0 to 1 becomes 0 to 0.25,
 				// avoiding sharp swerves.
-				if(Mathf.Abs(pPathOffsetPercentage - tLastAngle) > 0.25f)
+				if(Mathf.Abs(pPathOffsetPercentage - tLastOffset) > 0.25f)
 				{
-					if(pPathOffsetPercentage > tLastAngle)
+					if(pPathOffsetPercentage > tLastOffset)
 					{
-						pPathOffsetPercentage = tLastAngle + 0.25f;
+						pPathOffsetPercentage = tLastOffset + 0.25f;
 					}
 					else
 					{
-						pPathOffsetPercentage = tLastAngle - 0.25f;
+						pPathOffsetPercentage = tLastOffset - 0.25f;
 					}
 				}
 				
@@ -123,20 +123,20 @@ public class KartAI : KartController {
 		
 		if(GameData.splitScreen)
 		{
-			int playerID = 0;
+			int tLeadingPlayerID = 0;
 			
 			// In split screen the AI measures itself against the leading player of players 1 and
 			// 2.
 			if(GameData.playerData[1].playerControllerRacePosition < GameData.playerData[2].playerControllerRacePosition)
 			{
-				playerID = 1;
+				tLeadingPlayerID = 1;
 			}
 			else
 			{
-				playerID = 2;
+				tLeadingPlayerID = 2;
 			}
 			
-			tDeltaPosition = ((trackProgression * tTrackLength) + (laps * tTrackLength)) - ((GameData.playerData[playerID].playerControllerTrackProgression * tTrackLength) + (GameData.playerData[playerID].playerControllerLaps * tTrackLength));
+			tDeltaPosition = ((trackProgression * tTrackLength) + (laps * tTrackLength)) - ((GameData.playerData[tLeadingPlayerID].playerControllerTrackProgression * tTrackLength) + (GameData.playerData[tLeadingPlayerID].playerControllerLaps * tTrackLength));
 		}
 		else
 		{

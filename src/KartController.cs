@@ -436,13 +436,13 @@ public class KartController : MonoBehaviour {
 			aPuddleName = "Default000";
 		}
 
-		DataValue dataValue = Data.Shared["PuddleData"];
+		DataValue puddleData = Data.Shared["PuddleData"];
 		string materialName = "PartWaterDefault_Material";
 
 		// Names are expected to end in a three-character suffix such as "000"; names shorter than
 		// three characters throw here.
-		if (dataValue.d.ContainsKey(aPuddleName.Substring(0, aPuddleName.Length-3))) {
-			materialName = dataValue.d[aPuddleName.Substring(0, aPuddleName.Length-3)].d["Material"].s;
+		if (puddleData.d.ContainsKey(aPuddleName.Substring(0, aPuddleName.Length-3))) {
+			materialName = puddleData.d[aPuddleName.Substring(0, aPuddleName.Length-3)].d["Material"].s;
 		}
 
 		// Unity appends " (Instance)" to a renderer's copied material, so this avoids reloading
@@ -505,11 +505,11 @@ public class KartController : MonoBehaviour {
 			aHazardName = "Default000";
 		}
 		
-		DataValue dataValue = Data.Shared["HazardData"];
+		DataValue hazardData = Data.Shared["HazardData"];
 		string materialName = "PartOil_Material";
 		
-		if (dataValue.d.ContainsKey(aHazardName.Substring(0, aHazardName.Length-3))) {
-			materialName = dataValue.d[aHazardName.Substring(0, aHazardName.Length-3)].d["Material"].s;
+		if (hazardData.d.ContainsKey(aHazardName.Substring(0, aHazardName.Length-3))) {
+			materialName = hazardData.d[aHazardName.Substring(0, aHazardName.Length-3)].d["Material"].s;
 		}
 		
 		if (pPuddleSplash.particleSystem.renderer.material.name != materialName + "_Material (Instance)") {

@@ -90,18 +90,18 @@ public class KartPlayer : KartController {
 			// Every 10 to 14 waypoints a new lateral lane is picked, limited to one 0.25 step from
 			// the previous one and kept in 0..1.
 			if(pWaypointsToPass <= 0) {
-				float anciPathOffsetPercentage = pPathOffsetPercentage;
+				float lastPathOffsetPercentage = pPathOffsetPercentage;
 				pWaypointsToPass = 10+Random.Range(0,5);
 				float[] vals = {0.0f,0.25f,0.5f,0.75f,1.0f};
 				
 				pPathOffsetPercentage = vals[Random.Range(0,5)]; 
 				
-				if(Mathf.Abs(pPathOffsetPercentage-anciPathOffsetPercentage) > 0.25f) {
-					if(pPathOffsetPercentage > anciPathOffsetPercentage) {
-						pPathOffsetPercentage = anciPathOffsetPercentage+0.25f;
+				if(Mathf.Abs(pPathOffsetPercentage-lastPathOffsetPercentage) > 0.25f) {
+					if(pPathOffsetPercentage > lastPathOffsetPercentage) {
+						pPathOffsetPercentage = lastPathOffsetPercentage+0.25f;
 					}
 					else {
-						pPathOffsetPercentage = anciPathOffsetPercentage-0.25f;
+						pPathOffsetPercentage = lastPathOffsetPercentage-0.25f;
 					}
 				}
 				
@@ -120,11 +120,11 @@ public class KartPlayer : KartController {
 			
 			// Drivable width between the AI borders; 0 offset puts the target on the left border,
 			// 1 on the right.
-			float pOffset = TrackData.trackWaypoints[currentWaypoint].leftWidth*TrackData.trackAIBorder + TrackData.trackWaypoints[currentWaypoint].rightWidth*TrackData.trackAIBorder;
-			pOffset *= pPathOffsetPercentage;
+			float laneOffset = TrackData.trackWaypoints[currentWaypoint].leftWidth*TrackData.trackAIBorder + TrackData.trackWaypoints[currentWaypoint].rightWidth*TrackData.trackAIBorder;
+			laneOffset *= pPathOffsetPercentage;
 			
 			pTargetPosition -= temp.transform.right*(TrackData.trackWaypoints[currentWaypoint].leftWidth*TrackData.trackAIBorder);
-			pTargetPosition += temp.transform.right*pOffset;
+			pTargetPosition += temp.transform.right*laneOffset;
 			
 			DestroyImmediate(temp);
 		}
@@ -136,11 +136,11 @@ public class KartPlayer : KartController {
 		float horAxis = -(Vector3.Cross(targetDirection,transform.forward).y)*0.3f;
 		
 		//drift
-		Vector3 blindDirection = TrackData.trackPath.InterpCurve3D(0, TrackData.trackWaypoints[currentWaypoint].alpha+0.1f, true)+TrackData.trackPath.transform.position-transform.position;
+		Vector3 aheadDirection = TrackData.trackPath.InterpCurve3D(0, TrackData.trackWaypoints[currentWaypoint].alpha+0.1f, true)+TrackData.trackPath.transform.position-transform.position;
 		// Drifts when a point further ahead lies more than 90 degrees from the kart's heading,
 		// i.e. a tight turn.
-		float dotForward = Vector3.Angle(transform.forward, blindDirection.normalized);
-		if(dotForward > 90) {
+		float angleAhead = Vector3.Angle(transform.forward, aheadDirection.normalized);
+		if(angleAhead > 90) {
 			inputDrift = 1.0f;
 		}
 		else {

@@ -254,10 +254,10 @@ public class KartScript : MonoBehaviour
 				
 				// Each remaining unit of hazard time adds one full 360 degree turn on top of the
 				// resting 180 degree yaw.
-				float tSpinTimer = controller.pStateHazardTime * 360.0f + 180.0f;
+				float tSpinAngle = controller.pStateHazardTime * 360.0f + 180.0f;
 				
-				kart.transform.localRotation = Quaternion.Euler(new Vector3(-90.0f, tSpinTimer, 0.0f));
-				pKartShadow.transform.localRotation = Quaternion.Euler(new Vector3(-90.0f, tSpinTimer, 0.0f));
+				kart.transform.localRotation = Quaternion.Euler(new Vector3(-90.0f, tSpinAngle, 0.0f));
+				pKartShadow.transform.localRotation = Quaternion.Euler(new Vector3(-90.0f, tSpinAngle, 0.0f));
 				
 				if (controller.pStateHazardTime <= 0.0f) { kart.transform.localRotation = Quaternion.Euler(-90.0f, 180.0f, 0.0f); kartState = KartState.DEFAULT; }
 				
@@ -447,8 +447,8 @@ public class KartScript : MonoBehaviour
 		{
 			pHelper.transform.position = kart.transform.position;
 			// Forward along the surface, built from the kart's right axis and the ground normal.
-			Vector3 reflect = Vector3.Cross(-transform.right, tCheck.normal);
-			pHelper.transform.LookAt(kart.transform.position + reflect, tCheck.normal);
+			Vector3 surfaceForward = Vector3.Cross(-transform.right, tCheck.normal);
+			pHelper.transform.LookAt(kart.transform.position + surfaceForward, tCheck.normal);
 			pHelper.transform.Rotate(-90, 0, 0);
 			pHelper.transform.rotation = Quaternion.Euler(pHelper.transform.eulerAngles + new Vector3(0.0f, pDriftDirection * 20.0f, 0.0f));
 			pKartShadow.transform.rotation = pHelper.transform.rotation;
@@ -468,8 +468,8 @@ public class KartScript : MonoBehaviour
 		if (Physics.Raycast(new Ray() { origin = this.transform.position + Vector3.up, direction = Vector3.down }, out tCheck, 20.0f, 1 << 12 | 1 << 14))
 		{
 			pHelper.transform.position = kart.transform.position;
-			Vector3 reflect = Vector3.Cross(-transform.right, tCheck.normal);
-			pHelper.transform.LookAt(kart.transform.position + reflect, tCheck.normal);
+			Vector3 surfaceForward = Vector3.Cross(-transform.right, tCheck.normal);
+			pHelper.transform.LookAt(kart.transform.position + surfaceForward, tCheck.normal);
 			pHelper.transform.Rotate(-90, 0, 0);
 
 			// A blend of 0.25 per frame smooths the tilt over slopes instead of snapping to it.
