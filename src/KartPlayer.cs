@@ -130,7 +130,7 @@ public class KartPlayer : KartController {
 		}
 		
 		//steering
-		Vector3 targetDirection = pTargetPosition -transform.position;;
+		Vector3 targetDirection = pTargetPosition -transform.position;
 		// The cross product's y sign tells which side the target lies on; 0.3 scales it before
 		// clamping to -1..1.
 		float horAxis = -(Vector3.Cross(targetDirection,transform.forward).y)*0.3f;

@@ -30,7 +30,7 @@ public class TracksPanel : MonoBehaviour
 				
 				if(currentButtonTrack == unlockedTrack) {
 					
-					trackButton.collider.enabled = true;;
+					trackButton.collider.enabled = true;
 					trackButton.transform.FindChild("Track"+trackNo+"Selector").transform.gameObject.SetActive(true);
 					trackButton.transform.FindChild("LockedIcon").transform.gameObject.SetActive(false);
                   
