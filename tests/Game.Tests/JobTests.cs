@@ -469,7 +469,7 @@ public class JobTests
 		Assert.Contains("OptionsPanel: [AchievementsButton], [AudioToggleButton:SoundOnBtn], [HelpButton], [SettingsButton]", tFirst);
 
 		string tSecond = Harness.Phone(tSave, "wait 9", "background", "foreground", "click PlayButton", "click WesternTrack1Button", "click KartCatButton",
-			"wait 6", "click SkipButton", "wait 8.2", "touch 0.5 1", "wait 10", "show");
+			"wait 6", "click SkipButton", "wait 8.2", "touch 0.5 1", "wait 3", "show");
 		Assert.Contains("interstitial asked for at StartUp, none shown", tSecond);
 		Assert.Contains("interstitial asked for at StartFromDock", tSecond);
 		Assert.True(int.Parse(Regex.Match(tSecond, @"P1 +lap \S+ +progress \S+ +speed +(\d+)").Groups[1].Value) > 10);
